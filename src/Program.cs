@@ -1,0 +1,17 @@
+namespace Crazy_Particles
+{
+#if WINDOWS || XBOX
+    internal static class Program
+    {
+
+        
+        private static void Main(string[] args)
+        {
+            using (Game1 game = new Game1())
+            {
+                game.Run();
+            }
+        }
+    }
+#endif
+}
