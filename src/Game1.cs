@@ -639,8 +639,8 @@ namespace Crazy_Particles
             {
                 // The background is the inverse of the particle colour, so the particles always
                 // stand out. For example R=200 gives a background red of 55.
-                Color Back = new Color((byte)(255 - (int)R.m_Value), (byte)(255 - (int)G.m_Value), (byte)(255 - (int)B.m_Value));
-                GraphicsDevice.Clear(Back);
+                Color BackColor = new Color((byte)(255 - (int)R.m_Value), (byte)(255 - (int)G.m_Value), (byte)(255 - (int)B.m_Value));
+                GraphicsDevice.Clear(BackColor);
 
                 m_Emiter.m_Color = new Color((byte)(int)R.m_Value, (byte)(int)G.m_Value, (byte)(int)B.m_Value);
                 spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
