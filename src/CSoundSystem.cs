@@ -239,9 +239,8 @@ namespace Crazy_Particles
                     
                     
                 }
-                // A song counts as finished once it has played at least once or its position has
-                // reached its duration.
-                if (m_CurrentSong.PlayCount > 0 || MediaPlayer.PlayPosition.TotalSeconds >= m_CurrentSong.Duration.TotalSeconds) //played once OR has hit length of song already
+                // A song counts as finished once the player has stopped at its end.
+                if (MediaPlayer.State == MediaState.Stopped && MediaPlayer.PlayPosition.TotalSeconds >= m_CurrentSong.Duration.TotalSeconds) //has hit length of song already
                 {
                     //CHANGE TO NEXT SONG AND HAVE ITEMS PLAY
 
