@@ -97,9 +97,7 @@ public static class StartupHook
                 }
                 else if (w[0] == "trigger" && w.Length == 4 && (w[1] == "left" || w[1] == "right"))
                 {
-                    float pull = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture);
-                    if (pull < 0 || pull > 1)
-                        throw new FormatException();
+                    float pull = Number(w[2], 0);
                     setAxis(pad, w[1] == "left" ? 4 : 5, (short)(short.MinValue + pull * ushort.MaxValue));
                     Thread.Sleep(int.Parse(w[3]));
                     Release();
@@ -114,11 +112,14 @@ public static class StartupHook
         }
     }
 
-    static short Axis(string value)
+    static short Axis(string value) => (short)(Number(value, -1) * short.MaxValue);
+
+    /// <summary>A number from min to 1.</summary>
+    static float Number(string value, float min)
     {
         float v = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
-        if (v < -1 || v > 1)
+        if (v < min || v > 1)
             throw new FormatException();
-        return (short)(v * short.MaxValue);
+        return v;
     }
 }
