@@ -5,6 +5,7 @@ using Crazy_Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 
 // One Game1 (one window, one GL context) at a time.
@@ -18,7 +19,7 @@ static class Driver
         // Finalizers of an earlier game's GL objects must not run into this game's start.
         GC.Collect();
         GC.WaitForPendingFinalizers();
-        Game1 game = new Game1();
+        Game1 game = new StoppingGame();
         game.RunOneFrame();
         return game;
     }
@@ -26,7 +27,7 @@ static class Driver
     public static T Get<T>(object o, string name) => (T)Field(o, name).GetValue(o);
 
     static FieldInfo Field(object o, string name) =>
-        o.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+        (o is Game1 ? typeof(Game1) : o.GetType()).GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 
     /// <summary>One frame of ProcessInput with pad One in this state, after a frame with it released.</summary>
     public static void Press(Game1 game, GamePadState pad)
@@ -48,10 +49,10 @@ static class Driver
     public static void Draw(Game1 game) =>
         typeof(Game1).GetMethod("Draw", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, new object[] { new GameTime() });
 
-    /// <summary>What Update hands the play emitter each frame.</summary>
-    public static void PlayFrame(Emiter emiter, bool held = false)
+    /// <summary>What Update hands an emitter each frame when nothing is held.</summary>
+    public static void EmiterFrame(Emiter emiter, bool inMenu = false)
     {
-        emiter.Update(held, Game1.ScreenWidth, Game1.ScreenHeight, Game1.SaveZoneCoEfficient, false);
+        emiter.Update(false, Game1.ScreenWidth, Game1.ScreenHeight, Game1.SaveZoneCoEfficient, inMenu);
         emiter.Emit();
     }
 
@@ -68,5 +69,19 @@ static class Driver
     {
         Guide.IsTrialMode = false;
         try { action(); } finally { Guide.IsTrialMode = true; }
+    }
+}
+
+/// <summary>
+/// Game1 as Program creates it, but its music is stopped before it is disposed: MonoGame's
+/// streaming thread can restart a song's OpenAL source while the content is disposed, and the
+/// next game's song then gets a source still playing and fails to load.
+/// </summary>
+class StoppingGame : Game1
+{
+    protected override void Dispose(bool disposing)
+    {
+        MediaPlayer.Stop();
+        base.Dispose(disposing);
     }
 }

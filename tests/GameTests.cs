@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Crazy_Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -34,11 +33,7 @@ public class GameTests
         using (Game1 game = Start())
         {
             Emiter fountain = Get<Emiter>(game, "m_MenuEmiter");
-            for (int i = 0; i < 150; i++)
-            {
-                fountain.Update(false, Game1.ScreenWidth, Game1.ScreenHeight, Game1.SaveZoneCoEfficient, true);
-                fountain.Emit();
-            }
+            for (int i = 0; i < 150; i++) EmiterFrame(fountain, true);
             // 22 a frame for about 100 frames of life: the old ones are gone.
             Assert.InRange(fountain.m_Particles.Count, 22 * 95, 22 * 105);
             // The menu's floor lies 180 px lower: y runs 108..972; a particle may be one step (speed 6) past an edge.
@@ -81,7 +76,7 @@ public class GameTests
             Assert.Equal(2, emiter.m_GravityScaler);
 
             emiter.m_Particles.Clear();
-            PlayFrame(emiter);
+            EmiterFrame(emiter);
             Assert.Equal(22, emiter.m_Particles.Count);
             // Emitted upwards (the direction 0,-1, spread by Angle 60) at Speed 5 + 3.
             Assert.All(emiter.m_Particles, p => Assert.Equal(8, p.m_Direction.Length(), 3));
@@ -89,16 +84,16 @@ public class GameTests
 
             Particle first = emiter.m_Particles[0];
             Vector2 position = first.m_Position, direction = first.m_Direction;
-            PlayFrame(emiter);
-            Assert.Equal(direction.Y + 1.0001f * 2, first.m_Direction.Y, 3);
+            EmiterFrame(emiter);
+            Assert.Equal(direction.Y + emiter.m_Gravity.Y * 2, first.m_Direction.Y, 4);
             Assert.Equal(position + first.m_Direction, first.m_Position);
 
             Particle stray = new Particle(new Vector2(1500, 400), new Vector2(4, 0), 1);
             emiter.Add(stray);
-            PlayFrame(emiter);
+            EmiterFrame(emiter);
             Assert.True(stray.m_Position.X < 1440 && stray.m_Direction.X < 0);
 
-            for (int i = 0; i < 100; i++) PlayFrame(emiter);
+            for (int i = 0; i < 100; i++) EmiterFrame(emiter);
             Assert.DoesNotContain(first, emiter.m_Particles);
             Assert.InRange(emiter.m_Particles.Count, 22 * 95, 22 * 105);
         }

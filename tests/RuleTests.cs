@@ -102,7 +102,7 @@ public class RuleTests
         {
             Emiter emiter = Get<Emiter>(game, "m_Emiter");
             emiter.m_ParticleDecaySpeed = 0;
-            for (int i = 0; i < 300; i++) PlayFrame(emiter);
+            for (int i = 0; i < 300; i++) EmiterFrame(emiter);
             Assert.Equal(5000, emiter.m_Particles.Count);
         }
     }
