@@ -81,9 +81,9 @@ namespace Crazy_Particles
         }
 
         /// <summary>
-        /// The handler is gated by FirstHitSongChanged, so repeated events only re-arm it when this
-        /// frame's elapsed milliseconds exceed the stored value by more than 30. It starts a new
-        /// song only if the player has stopped.
+        /// The handler is gated by FirstHitSongChanged, so repeated events only re-arm it when the
+        /// game time has moved on by more than 30 ms since it last acted. It starts a new song only
+        /// if the player has stopped.
         /// </summary>
         void MediaPlayer_ActiveSongChanged(object sender, EventArgs e)
         {
@@ -93,7 +93,8 @@ namespace Crazy_Particles
                     SoundChangeDelaySTART = 0;
                 if (FirstHitSongChanged)
                 {
-                    SoundChangeDelaySTART = m_GameTime.ElapsedGameTime.Milliseconds;
+                    if (m_GameTime != null)
+                        SoundChangeDelaySTART = (float)m_GameTime.TotalGameTime.TotalMilliseconds;
                     FirstHitSongChanged = false; 
 
                     bool regenList = false;
@@ -127,7 +128,7 @@ namespace Crazy_Particles
                 }
                 else
                 {
-                    SoundChangeDelayTHISFRAME = m_GameTime.ElapsedGameTime.Milliseconds;
+                    SoundChangeDelayTHISFRAME = m_GameTime == null ? 0 : (float)m_GameTime.TotalGameTime.TotalMilliseconds;
                     if (SoundChangeDelayTHISFRAME - SoundChangeDelaySTART > 30)
                     {
                         FirstHitSongChanged = true;
@@ -190,8 +191,8 @@ namespace Crazy_Particles
 
         /// <summary>
         /// When another app takes the media player, playback stops and the loss is remembered. Once
-        /// control returns and the player is stopped, the current song restarts and the rest of
-        /// this frame's work is skipped.
+        /// control returns and the player is stopped, the current song, if any, restarts and the
+        /// rest of this frame's work is skipped.
         /// </summary>
         public void Update(GameTime gameTime)
         {
@@ -205,7 +206,8 @@ namespace Crazy_Particles
                 if (GameLostControl)
                 {
                     GameLostControl = false;
-                    MediaPlayer.Play(m_CurrentSong);
+                    if (m_CurrentSong != null)
+                        MediaPlayer.Play(m_CurrentSong);
                     return;
                 }
             }

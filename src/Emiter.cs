@@ -93,8 +93,8 @@ namespace Crazy_Particles
                 // Direction must be nonzero, because normalising a zero vector yields NaN
                 // components.
                 un.Normalize();    //was created as a unit vector..but lets be safe
-                un.X = (float)(Math.Cos(MathHelper.ToRadians((float)gen / 2)) * un.X - Math.Sin(MathHelper.ToRadians((float)gen)) * un.Y);
-                un.Y = (float)(Math.Sin(MathHelper.ToRadians((float)gen / 2)) * un.X + Math.Cos(MathHelper.ToRadians((float)gen)) * un.Y);
+                un = new Vector2((float)(Math.Cos(MathHelper.ToRadians((float)gen)) * un.X - Math.Sin(MathHelper.ToRadians((float)gen)) * un.Y),
+                                 (float)(Math.Sin(MathHelper.ToRadians((float)gen)) * un.X + Math.Cos(MathHelper.ToRadians((float)gen)) * un.Y));
                 un.Normalize();    //was created as a unit vector..but lets be safe
                 Add(un * m_ParticleSpeed);
             }
@@ -105,8 +105,8 @@ namespace Crazy_Particles
                 Vector2 un = Direction;
                 un.Normalize();    //was created as a unit vector..but lets be safe
                 //-angle rotates it opposit direction          
-                un.X = (float)(Math.Cos(MathHelper.ToRadians((float)-gen / 2)) * un.X - Math.Sin(MathHelper.ToRadians((float)-gen)) * un.Y);
-                un.Y = (float)(Math.Sin(MathHelper.ToRadians((float)-gen / 2)) * un.X + Math.Cos(MathHelper.ToRadians((float)-gen)) * un.Y);
+                un = new Vector2((float)(Math.Cos(MathHelper.ToRadians((float)-gen)) * un.X - Math.Sin(MathHelper.ToRadians((float)-gen)) * un.Y),
+                                 (float)(Math.Sin(MathHelper.ToRadians((float)-gen)) * un.X + Math.Cos(MathHelper.ToRadians((float)-gen)) * un.Y));
                 un.Normalize();    //was created as a unit vector..but lets be safe
                 Add(un * m_ParticleSpeed);
             }
@@ -134,12 +134,13 @@ namespace Crazy_Particles
                        (Target.Y - m_Particles[i].m_Position.Y);
 
                     // dist is the squared distance, and particles within 1 px are left alone.
-                    // Otherwise the direction is normalised and scaled by m_ParticleSpeed on both
-                    // axes, so while held every particle's speed resets to m_ParticleSpeed.
+                    // Otherwise a unit pull toward the target is added, then the direction is
+                    // normalised and scaled by m_ParticleSpeed on both axes, so while held every
+                    // particle turns toward the target and its speed resets to m_ParticleSpeed.
                     if (dist >= 1) // Don't want division by zero
                     {
-                        m_Particles[i].m_Direction.X -= (float)(1 / (dist * dist * 1600));
-                        m_Particles[i].m_Direction.Y -= (float)(1 / (dist * dist * 1600));
+                        m_Particles[i].m_Direction.X -= (float)((m_Particles[i].m_Position.X - Target.X) / Math.Sqrt(dist));
+                        m_Particles[i].m_Direction.Y -= (float)((m_Particles[i].m_Position.Y - Target.Y) / Math.Sqrt(dist));
                         m_Particles[i].m_Direction.Normalize();
 
                         m_Particles[i].m_Direction *= gravity;

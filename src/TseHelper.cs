@@ -61,18 +61,17 @@ namespace Crazy_Particles
                 {
                     RotationAngle = -(Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI / 2.0f + Math.PI;
                 }
-                else if (x < 0 && y > 0)
+                else if (x < 0 && y >= 0)
                 {
                     RotationAngle = Math.Atan(Convert.ToDouble(y / x)) + Math.PI;
                 }
-                else if (x > 0 && y > 0)
+                else if (x >= 0 && y > 0)
                 {
                     RotationAngle = -(Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI + Math.PI / 2.0f + Math.PI;
                 }
                 else
                 {
-                    // Vectors on the positive Y axis or the negative X axis land here and return
-                    // 0.
+                    // Only a NaN component lands here, and returns 0.
                     return (float)RotationAngle;
                 }
 
@@ -102,7 +101,7 @@ namespace Crazy_Particles
             float x = Direction.X;
             float y = Direction.Y;
 
-                if (x >= 0 && y <= 0)
+                if (x >= 0 && y <= 0 && !(x == 0 && y == 0))
                 {
                     double RotationAngle = Math.Atan(Convert.ToDouble(y / x));
 
@@ -124,7 +123,7 @@ namespace Crazy_Particles
                     ret.Y = -(float)Math.Cos((float)FinalAngle - Math.PI / 2f);
 
                 }
-                else if (x < 0 && y > 0)
+                else if (x < 0 && y >= 0)
                 {
                     double RotationAngle = Math.Atan(Convert.ToDouble(y / x)) + Math.PI;
 
@@ -134,7 +133,7 @@ namespace Crazy_Particles
                     ret.Y = -(float)Math.Sin((float)FinalAngle - Math.PI);
 
                 }
-                else if (x > 0 && y > 0)
+                else if (x >= 0 && y > 0)
                 {
                     double RotationAngle = (Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI + Math.PI / 2.0f;
 
@@ -146,7 +145,7 @@ namespace Crazy_Particles
                 }
                 else
                 {
-                    // The zero vector and the axis cases the branches above miss return (0,0).
+                    // The zero vector returns (0,0).
                     return ret;
                 }
 
@@ -171,7 +170,7 @@ namespace Crazy_Particles
 
             float FinalAngle = 0;
 
-                if (x >= 0 && y <= 0)
+                if (x >= 0 && y <= 0 && !(x == 0 && y == 0))
                 {
                     double RotationAngle = Math.Atan(Convert.ToDouble(y / x));
 
@@ -180,28 +179,28 @@ namespace Crazy_Particles
                 }
                 else if (x < 0 && y < 0)
                 {
-                    double RotationAngle = (Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI / 2.0f;
+                    double RotationAngle = -(Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI / 2.0f + Math.PI;
 
                     FinalAngle = (float)(RotationAngle + (float)MathHelper.ToRadians((float)RandGen));
 
                 }
-                else if (x < 0 && y > 0)
+                else if (x < 0 && y >= 0)
                 {
                     double RotationAngle = Math.Atan(Convert.ToDouble(y / x)) + Math.PI;
 
                     FinalAngle = (float)(RotationAngle + (float)MathHelper.ToRadians((float)RandGen));
 
                 }
-                else if (x > 0 && y > 0)
+                else if (x >= 0 && y > 0)
                 {
-                    double RotationAngle = (Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI + Math.PI / 2.0f;
+                    double RotationAngle = -(Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI + Math.PI / 2.0f + Math.PI;
 
                     FinalAngle = (float)(RotationAngle + (float)MathHelper.ToRadians((float)RandGen));
 
                 }
                 else
                 {
-                    // The zero vector and the unmatched axis cases return an angle of 0.
+                    // The zero vector returns an angle of 0.
                     return FinalAngle;
                 }
 

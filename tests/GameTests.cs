@@ -116,7 +116,7 @@ public class GameTests
     }
 
     [Fact]
-    public void HoldingSetsParticlesBackToEmitterSpeed()
+    public void HoldingPullsParticlesTowardEmitterAtItsSpeed()
     {
         using (Game1 game = Start())
         {
@@ -131,6 +131,8 @@ public class GameTests
             emiter.Update(true, Game1.ScreenWidth, Game1.ScreenHeight, Game1.SaveZoneCoEfficient, false);
             Vector2 gravity = emiter.m_Gravity * emiter.m_GravityScaler;
             Assert.Equal(emiter.m_ParticleSpeed, (far.m_Direction - gravity).Length(), 3);
+            // The emitter lies below and to the right of it: the particle, moving right, turns down.
+            Assert.True((far.m_Direction - gravity).Y > 1);
             Assert.Equal(new Vector2(0.5f, 0) + gravity, near.m_Direction);
         }
     }

@@ -112,12 +112,18 @@ public class RuleTests
     [InlineData(-1, -1)]
     [InlineData(-1, 1)]
     [InlineData(1, 1)]
+    [InlineData(0, 1)]
+    [InlineData(-1, 0)]
     [InlineData(0, 0)]
-    public void RotationPointsTheArrowAlongGravityInEachQuadrant(float x, float y)
+    public void RotationsAndUnspreadDirectionsFollowTheVectorInEachQuadrantAndAxis(float x, float y)
     {
         double turn = 2 * Math.PI;
-        double rotation = TseHelper.VectorToFloatRotation(new Vector2(x, y));
         double expected = Math.Atan2(y, x);
-        Assert.Equal(((expected % turn) + turn) % turn, ((rotation % turn) + turn) % turn, 4);
+        foreach (double rotation in new[] { TseHelper.VectorToFloatRotation(new Vector2(x, y)), TseHelper.RandomRotationSpread(new Vector2(x, y), 0) })
+            Assert.Equal(((expected % turn) + turn) % turn, ((rotation % turn) + turn) % turn, 4);
+        Vector2 direction = TseHelper.RandomDirectionSpread(new Vector2(x, y), 0);
+        Vector2 unit = x == 0 && y == 0 ? Vector2.Zero : Vector2.Normalize(new Vector2(x, y));
+        Assert.Equal(unit.X, direction.X, 4);
+        Assert.Equal(unit.Y, direction.Y, 4);
     }
 }

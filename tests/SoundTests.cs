@@ -39,4 +39,21 @@ public class SoundTests
             Assert.Same(Get<List<Song>>(sound, "m_OnDeckSongs")[0], played[9]);
         }
     }
+
+    [Fact]
+    public void ASongChangeBeforeTheFirstUpdateLeavesTheFirstSongToUpdate()
+    {
+        using (Game1 game = Start())
+        {
+            CSoundSystem sound = new CSoundSystem(game.Content, true);
+            List<Song> songs = Get<List<Song>>(sound, "m_OnDeckSongs");
+            // Two changes before any game time is known.
+            MediaPlayer.Play(songs.First(song => song != game.m_SoundSystem.m_CurrentSong));
+            MediaPlayer.Play(songs.First(song => song != MediaPlayer.Queue.ActiveSong));
+            MediaPlayer.Stop();
+            sound.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16)));
+            Assert.Same(songs[0], sound.m_CurrentSong);
+            Assert.Equal(MediaState.Playing, MediaPlayer.State);
+        }
+    }
 }
