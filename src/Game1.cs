@@ -73,15 +73,14 @@ namespace Crazy_Particles
         Slider Angle;
         Slider Speed;
         Slider Size;
-        Slider puppetRegime;
-        Texture2D texture;
-        Texture2D texture2;
-        Texture2D texture5;
-        Texture2D texture6;
-        Texture2D texture3;
-        Texture2D texture4;
-        Texture2D texture7;
-        Texture2D texture8;
+        Texture2D BorderTop;
+        Texture2D BorderBottom;
+        Texture2D BorderTopLeft;
+        Texture2D BorderTopRight;
+        Texture2D BorderLeft;
+        Texture2D BorderRight;
+        Texture2D BorderBottomLeft;
+        Texture2D BorderBottomRight;
         Texture2D HelpSreen;
         Texture2D BackShowSettings;
         Texture2D BackHideSettings;
@@ -89,7 +88,7 @@ namespace Crazy_Particles
         Texture2D Showhelp;
         bool m_InMenu = true;
         bool m_ShowHelpNotMenu = false;
-        Texture2D ms;
+        Texture2D EmitterMarker;
 
         public Game1()
         {
@@ -156,20 +155,20 @@ namespace Crazy_Particles
             Gravity = new Slider(new Rectangle(SliderPosX, SliderPosY + 230, 110, 25), -3, 3, 1, "Gravity");
             // Registered eighth, so it is selection index 7. Update and Draw treat index 7 as the
             // gravity-direction control, not as a value slider.
-            puppetRegime = new Slider(new Rectangle(SliderPosX, SliderPosY + 260, 110, 25), 0, 0, 1, "");
-            ms = Content.Load<Texture2D>("mouse");
+            GravityDirection = new Slider(new Rectangle(SliderPosX, SliderPosY + 260, 110, 25), 0, 0, 1, "");
+            EmitterMarker = Content.Load<Texture2D>("mouse");
 
-            texture = Content.Load<Texture2D>("BorderTop");
-            texture5 = Content.Load<Texture2D>("BorderTopLeft");
-            texture6 = Content.Load<Texture2D>("BorderTopRight");
-            texture3 = Content.Load<Texture2D>("BorderLeft");
-            texture4 = Content.Load<Texture2D>("BorderRight");
-            texture2 = Content.Load<Texture2D>("BorderBottom");
-            texture7 = Content.Load<Texture2D>("BorderBottomLeft");
-            texture8 = Content.Load<Texture2D>("BorderBottomRight");
+            BorderTop = Content.Load<Texture2D>("BorderTop");
+            BorderTopLeft = Content.Load<Texture2D>("BorderTopLeft");
+            BorderTopRight = Content.Load<Texture2D>("BorderTopRight");
+            BorderLeft = Content.Load<Texture2D>("BorderLeft");
+            BorderRight = Content.Load<Texture2D>("BorderRight");
+            BorderBottom = Content.Load<Texture2D>("BorderBottom");
+            BorderBottomLeft = Content.Load<Texture2D>("BorderBottomLeft");
+            BorderBottomRight = Content.Load<Texture2D>("BorderBottomRight");
             m_SoundSystem = new CSoundSystem(Content, true);
             // The order of Add sets the selection index used by SelectUp and SelectDown: R=0, G=1,
-            // B=2, Angle=3, Speed=4, Size=5, Gravity=6, puppetRegime=7.
+            // B=2, Angle=3, Speed=4, Size=5, Gravity=6, GravityDirection=7.
             m_SliderManager.Add(R);
             m_SliderManager.Add(G);
             m_SliderManager.Add(B);
@@ -177,7 +176,7 @@ namespace Crazy_Particles
             m_SliderManager.Add(Speed);
             m_SliderManager.Add(Size);
             m_SliderManager.Add(Gravity);
-            m_SliderManager.Add(puppetRegime);
+            m_SliderManager.Add(GravityDirection);
 
             m_Spritefont = Content.Load<SpriteFont>("PropFont");
             m_Emiter.m_Position.X = Game1.ScreenWidth / 2;
@@ -269,17 +268,17 @@ namespace Crazy_Particles
 
             // Each border strip is 20 px thick and sits just outside the safe rectangle. Depth
             // 0.95 draws it above the margin frames (0.5) under FrontToBack sorting.
-            spriteBatch.Draw(texture, new Rectangle(SaveZone_X, SaveZone_Y - globalWidth, Game1.ScreenWidth - SaveZone_X * 2, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, 0.95f);
+            spriteBatch.Draw(BorderTop, new Rectangle(SaveZone_X, SaveZone_Y - globalWidth, Game1.ScreenWidth - SaveZone_X * 2, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, 0.95f);
 
-            spriteBatch.Draw(texture5, new Rectangle(SaveZone_X - globalWidth, SaveZone_Y - globalWidth, globalWidth, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
-            spriteBatch.Draw(texture6, new Rectangle(Game1.ScreenWidth - SaveZone_X, SaveZone_Y - globalWidth, globalWidth, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
+            spriteBatch.Draw(BorderTopLeft, new Rectangle(SaveZone_X - globalWidth, SaveZone_Y - globalWidth, globalWidth, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
+            spriteBatch.Draw(BorderTopRight, new Rectangle(Game1.ScreenWidth - SaveZone_X, SaveZone_Y - globalWidth, globalWidth, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
 
-            spriteBatch.Draw(texture3, new Rectangle(SaveZone_X - globalWidth, SaveZone_Y, globalWidth, Game1.ScreenHeight - SaveZone_Y * 2), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
-            spriteBatch.Draw(texture4, new Rectangle(Game1.ScreenWidth - SaveZone_X, SaveZone_Y, globalWidth, Game1.ScreenHeight - SaveZone_Y * 2), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
+            spriteBatch.Draw(BorderLeft, new Rectangle(SaveZone_X - globalWidth, SaveZone_Y, globalWidth, Game1.ScreenHeight - SaveZone_Y * 2), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
+            spriteBatch.Draw(BorderRight, new Rectangle(Game1.ScreenWidth - SaveZone_X, SaveZone_Y, globalWidth, Game1.ScreenHeight - SaveZone_Y * 2), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
 
-            spriteBatch.Draw(texture2, new Rectangle(SaveZone_X, Game1.ScreenHeight - SaveZone_Y, Game1.ScreenWidth - SaveZone_X * 2, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
-            spriteBatch.Draw(texture7, new Rectangle(SaveZone_X - globalWidth, Game1.ScreenHeight - SaveZone_Y, globalWidth, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
-            spriteBatch.Draw(texture8, new Rectangle(Game1.ScreenWidth - SaveZone_X, Game1.ScreenHeight - SaveZone_Y, globalWidth, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
+            spriteBatch.Draw(BorderBottom, new Rectangle(SaveZone_X, Game1.ScreenHeight - SaveZone_Y, Game1.ScreenWidth - SaveZone_X * 2, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
+            spriteBatch.Draw(BorderBottomLeft, new Rectangle(SaveZone_X - globalWidth, Game1.ScreenHeight - SaveZone_Y, globalWidth, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
+            spriteBatch.Draw(BorderBottomRight, new Rectangle(Game1.ScreenWidth - SaveZone_X, Game1.ScreenHeight - SaveZone_Y, globalWidth, globalWidth), null, col, 0, Vector2.Zero, SpriteEffects.None, .95f);
         }
 
         /// <summary>
@@ -646,7 +645,7 @@ namespace Crazy_Particles
                 spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
                 // Depth 1 is the highest value, so under FrontToBack the emitter marker is drawn
                 // last, on top of everything else.
-                spriteBatch.Draw(ms, new Vector2(m_Emiter.m_Position.X - ms.Bounds.Width / 2, m_Emiter.m_Position.Y - ms.Bounds.Height / 2), null, Color.Red, 0, Vector2.Zero, 1, SpriteEffects.None, 1);
+                spriteBatch.Draw(EmitterMarker, new Vector2(m_Emiter.m_Position.X - EmitterMarker.Bounds.Width / 2, m_Emiter.m_Position.Y - EmitterMarker.Bounds.Height / 2), null, Color.Red, 0, Vector2.Zero, 1, SpriteEffects.None, 1);
 
                 // The frame colour is the inverse with the channels rotated (B, R, G), so it
                 // differs from the play background.

@@ -17,8 +17,8 @@ public class GameTests
             for (int i = 0; i < 4; i++) game.RunOneFrame();
             Assert.True(Get<bool>(game, "m_InMenu"));
             Assert.False(Get<bool>(game, "m_ShowHelpNotMenu"));
-            foreach (string texture in new[] { "m_GravityCircle", "m_GravityArrow", "m_PressX", "m_Blank", "ms", "texture", "texture2",
-                "texture3", "texture4", "texture5", "texture6", "texture7", "texture8", "HelpSreen", "BackShowSettings", "BackHideSettings", "Tittle", "Showhelp" })
+            foreach (string texture in new[] { "m_GravityCircle", "m_GravityArrow", "m_PressX", "m_Blank", "EmitterMarker", "BorderTop", "BorderBottom",
+                "BorderLeft", "BorderRight", "BorderTopLeft", "BorderTopRight", "BorderBottomLeft", "BorderBottomRight", "HelpSreen", "BackShowSettings", "BackHideSettings", "Tittle", "Showhelp" })
                 Assert.NotNull(Get<Texture2D>(game, texture));
             Assert.NotNull(Get<SpriteFont>(game, "m_Spritefont"));
             Assert.NotNull(game.m_SoundSystem.m_CurrentSong);

@@ -54,7 +54,7 @@ public class RuleTests
             Assert.Equal(5.5f, speed.m_Value, 4);
             panel.m_Selected = 9;
             panel.ModifySelection(1);
-            Assert.Equal(0, Get<Slider>(game, "puppetRegime").m_Value);
+            Assert.Equal(0, Get<Slider>(game, "GravityDirection").m_Value);
         }
     }
 
