@@ -112,20 +112,20 @@ namespace Crazy_Particles
             }
         }
 
-        public void Update(bool MouseDown, float ScreenWidth, float ScreenHeight, float SafeZoneCo, bool isMenu)
+        public void Update(bool Hold, float ScreenWidth, float ScreenHeight, float SafeZoneCo, bool isMenu)
         {
             for (int i = 0; i < m_Particles.Count; i++)
             {
                 // Decay is applied before the particle's own update, so its expiry test sees the
                 // new life.
                 m_Particles[i].m_CurrentLife -= m_ParticleDecaySpeed;
-                if (MouseDown)
+                if (Hold)
                 {
 
 
                     Vector2 Target = new Vector2(m_Position.X, m_Position.Y);
 
-                    Vector2 gravity = new Vector2(m_ParticleSpeed, m_ParticleSpeed);
+                    Vector2 speed = new Vector2(m_ParticleSpeed, m_ParticleSpeed);
 
 
                     double dist = (Target.X - m_Particles[i].m_Position.X) *
@@ -143,7 +143,7 @@ namespace Crazy_Particles
                         m_Particles[i].m_Direction.Y -= (float)((m_Particles[i].m_Position.Y - Target.Y) / Math.Sqrt(dist));
                         m_Particles[i].m_Direction.Normalize();
 
-                        m_Particles[i].m_Direction *= gravity;
+                        m_Particles[i].m_Direction *= speed;
                     }
 
                 }

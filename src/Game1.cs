@@ -421,7 +421,7 @@ namespace Crazy_Particles
                     }
                 }
             }
-            // In trial mode X opens the store. Update therefore only counts X as an emit button in
+            // In trial mode X opens the store. Update therefore only counts X as a hold button in
             // the full version.
             if (Guide.IsTrialMode)
             {
@@ -542,9 +542,9 @@ namespace Crazy_Particles
             m_SoundSystem.Update(gameTime);
             if (!m_InMenu)
             {
-                // Particles are emitted while any right trigger is at least half pulled, or while
+                // Particles are held while any right trigger is at least half pulled, or while
                 // A, B or Y is held on any pad.
-                bool bVisible = 
+                bool bHold = 
                 
                     (m_One_GamepadState.Triggers.Right >= 0.5f
                 || m_Two_GamepadState.Triggers.Right >= 0.5f
@@ -568,7 +568,7 @@ namespace Crazy_Particles
 
                   if (!Guide.IsTrialMode)
                   {
-                      bVisible = bVisible || 
+                      bHold = bHold || 
                           (
                         m_One_GamepadState.Buttons.X == ButtonState.Pressed || m_Two_GamepadState.Buttons.X == ButtonState.Pressed || m_Three_GamepadState.Buttons.X == ButtonState.Pressed || m_Four_GamepadState.Buttons.X == ButtonState.Pressed);
                   }
@@ -576,7 +576,7 @@ namespace Crazy_Particles
 
                 // The emitter is updated first. Angle, gravity, scale and speed set from the
                 // sliders below take effect on the next frame.
-                m_Emiter.Update(bVisible, ScreenWidth, ScreenHeight, SaveZoneCoEfficient, m_InMenu);
+                m_Emiter.Update(bHold, ScreenWidth, ScreenHeight, SaveZoneCoEfficient, m_InMenu);
                 m_Emiter.Emit();
                 m_Emiter.m_Angle = Angle.m_Value;
                 // Gravity direction can only be steered in the full version, and only while the
@@ -607,7 +607,7 @@ namespace Crazy_Particles
             }
             else if(m_InMenu)
             {
-                // The title screen emitter never responds to input: visibility false, fixed angle,
+                // The title screen emitter never responds to input: no hold, fixed angle,
                 // no gravity, scale 4 and speed 6.
                 m_MenuEmiter.Update(false, ScreenWidth, ScreenHeight, SaveZoneCoEfficient, m_InMenu);
                 m_MenuEmiter.Emit();
