@@ -55,19 +55,19 @@ namespace Crazy_Particles
             double RotationAngle = 0;
                 if (x >= 0 && y <= 0)
                 {
-                    RotationAngle = Math.Atan(Convert.ToDouble(y / x));
+                    RotationAngle = Math.Atan(y / x);
                 }
                 else if (x < 0 && y < 0)
                 {
-                    RotationAngle = -(Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI / 2.0f + Math.PI;
+                    RotationAngle = -(Math.PI / 2.0f - Math.Atan(y / x)) + Math.PI / 2.0f + Math.PI;
                 }
                 else if (x < 0 && y >= 0)
                 {
-                    RotationAngle = Math.Atan(Convert.ToDouble(y / x)) + Math.PI;
+                    RotationAngle = Math.Atan(y / x) + Math.PI;
                 }
                 else if (x >= 0 && y > 0)
                 {
-                    RotationAngle = -(Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI + Math.PI / 2.0f + Math.PI;
+                    RotationAngle = -(Math.PI / 2.0f - Math.Atan(y / x)) + Math.PI + Math.PI / 2.0f + Math.PI;
                 }
                 else
                 {
@@ -103,9 +103,9 @@ namespace Crazy_Particles
 
                 if (x >= 0 && y <= 0 && !(x == 0 && y == 0))
                 {
-                    double RotationAngle = Math.Atan(Convert.ToDouble(y / x));
+                    double RotationAngle = Math.Atan(y / x);
 
-                    double FinalAngle = RotationAngle + (float)MathHelper.ToRadians((float)RandGen);
+                    double FinalAngle = RotationAngle + MathHelper.ToRadians((float)RandGen);
 
                     // The result is a unit vector. Its length is not taken from Direction.
                     ret.X = (float)Math.Cos(((float)FinalAngle));
@@ -115,9 +115,9 @@ namespace Crazy_Particles
                 }
                 else if (x < 0 && y < 0)
                 {
-                    double RotationAngle = (Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI / 2.0f;
+                    double RotationAngle = (Math.PI / 2.0f - Math.Atan(y / x)) + Math.PI / 2.0f;
 
-                    double FinalAngle = RotationAngle + (float)MathHelper.ToRadians((float)RandGen);
+                    double FinalAngle = RotationAngle + MathHelper.ToRadians((float)RandGen);
 
                     ret.X = -(float)Math.Sin((float)FinalAngle - Math.PI / 2f);
                     ret.Y = -(float)Math.Cos((float)FinalAngle - Math.PI / 2f);
@@ -125,9 +125,9 @@ namespace Crazy_Particles
                 }
                 else if (x < 0 && y >= 0)
                 {
-                    double RotationAngle = Math.Atan(Convert.ToDouble(y / x)) + Math.PI;
+                    double RotationAngle = Math.Atan(y / x) + Math.PI;
 
-                    double FinalAngle = RotationAngle + (float)MathHelper.ToRadians((float)RandGen);
+                    double FinalAngle = RotationAngle + MathHelper.ToRadians((float)RandGen);
 
                     ret.X = -(float)Math.Cos((float)FinalAngle - Math.PI);
                     ret.Y = -(float)Math.Sin((float)FinalAngle - Math.PI);
@@ -135,9 +135,9 @@ namespace Crazy_Particles
                 }
                 else if (x >= 0 && y > 0)
                 {
-                    double RotationAngle = (Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI + Math.PI / 2.0f;
+                    double RotationAngle = (Math.PI / 2.0f - Math.Atan(y / x)) + Math.PI + Math.PI / 2.0f;
 
-                    double FinalAngle = RotationAngle + (float)MathHelper.ToRadians((float)RandGen);
+                    double FinalAngle = RotationAngle + MathHelper.ToRadians((float)RandGen);
 
                     ret.X = (float)Math.Sin((float)FinalAngle - Math.PI * 1.5);
 
@@ -172,30 +172,30 @@ namespace Crazy_Particles
 
                 if (x >= 0 && y <= 0 && !(x == 0 && y == 0))
                 {
-                    double RotationAngle = Math.Atan(Convert.ToDouble(y / x));
+                    double RotationAngle = Math.Atan(y / x);
 
-                    FinalAngle = (float)(RotationAngle + (float)MathHelper.ToRadians((float)RandGen));
+                    FinalAngle = (float)(RotationAngle + MathHelper.ToRadians((float)RandGen));
 
                 }
                 else if (x < 0 && y < 0)
                 {
-                    double RotationAngle = -(Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI / 2.0f + Math.PI;
+                    double RotationAngle = -(Math.PI / 2.0f - Math.Atan(y / x)) + Math.PI / 2.0f + Math.PI;
 
-                    FinalAngle = (float)(RotationAngle + (float)MathHelper.ToRadians((float)RandGen));
+                    FinalAngle = (float)(RotationAngle + MathHelper.ToRadians((float)RandGen));
 
                 }
                 else if (x < 0 && y >= 0)
                 {
-                    double RotationAngle = Math.Atan(Convert.ToDouble(y / x)) + Math.PI;
+                    double RotationAngle = Math.Atan(y / x) + Math.PI;
 
-                    FinalAngle = (float)(RotationAngle + (float)MathHelper.ToRadians((float)RandGen));
+                    FinalAngle = (float)(RotationAngle + MathHelper.ToRadians((float)RandGen));
 
                 }
                 else if (x >= 0 && y > 0)
                 {
-                    double RotationAngle = -(Math.PI / 2.0f - Math.Atan(Convert.ToDouble(y / x))) + Math.PI + Math.PI / 2.0f + Math.PI;
+                    double RotationAngle = -(Math.PI / 2.0f - Math.Atan(y / x)) + Math.PI + Math.PI / 2.0f + Math.PI;
 
-                    FinalAngle = (float)(RotationAngle + (float)MathHelper.ToRadians((float)RandGen));
+                    FinalAngle = (float)(RotationAngle + MathHelper.ToRadians((float)RandGen));
 
                 }
                 else
