@@ -47,7 +47,6 @@ namespace Crazy_Particles
             // its alpha, so it fades as it ages.
             m_ParticleDecaySpeed = .01f;
             m_ParticleLife = 1;
-            m_Particles = new List<Particle>(0);
             m_ParticleSpeed = speed;
             m_Particles = new List<Particle>(MaxParticleCount);
             // Gravity points almost straight down but is multiplied by m_GravityScaler, which

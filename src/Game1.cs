@@ -786,8 +786,7 @@ namespace Crazy_Particles
                 }
                 else if(m_ShowHelpNotMenu)
                 {
-                    Color interim = new Color((byte)(255 - (int)R.m_Value), (byte)(255 - (int)G.m_Value), (byte)(255 - (int)B.m_Value));
-                    interim = new Color((byte)(255 - (int)B.m_Value), (byte)(255 - (int)R.m_Value), (byte)(255 - (int)G.m_Value));
+                    Color interim = new Color((byte)(255 - (int)B.m_Value), (byte)(255 - (int)R.m_Value), (byte)(255 - (int)G.m_Value));
                     GraphicsDevice.Clear(interim);
                     spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
 
