@@ -19,6 +19,9 @@ static class Driver
         // Finalizers of an earlier game's GL objects must not run into this game's start.
         GC.Collect();
         GC.WaitForPendingFinalizers();
+        // Every game's music system stays subscribed to MediaPlayer's static song-change event:
+        // an earlier game's handler must not play its own songs in this game's player.
+        typeof(MediaPlayer).GetField("ActiveSongChanged", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Game1 game = new StoppingGame();
         game.RunOneFrame();
         return game;
